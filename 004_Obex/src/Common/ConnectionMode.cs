@@ -1,0 +1,11 @@
+namespace Obex.Common {
+    /// <summary>
+    /// Which side opened the link, outgoing or incoming.
+    /// </summary>
+    internal enum ConnectionMode {
+        
+        Outgoing,
+        
+        Incoming,
+    }
+}
