@@ -50,6 +50,7 @@ namespace NSContactsBackup {
 		/// Four ints that receive the new process's handles and ids. Being a class, it is passed to
 		/// CreateProcess by reference.
 		/// </summary>
+		[StructLayout(LayoutKind.Sequential)]
 		public class ProcessInfo {
 			private int hProcess;
 			private int hThread;
@@ -278,6 +279,13 @@ namespace NSContactsBackup {
 				// MyContacts.ncb built from the personal folder path.
 				filename = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + Path.PathSeparator + "MyContacts.ncb";
 			}
+			Backup(filename);
+		}
+		/// <summary>
+		/// Writes every contact into filename. The menu item asks for the file, the /backup switch
+		/// names it.
+		/// </summary>
+		internal void Backup(string filename) {
 			int withPhoto = 0;
 			progressBar1.Minimum = 0;
 			// The bar advances once per contact, so Maximum is Count+1 to keep Value below
@@ -453,64 +461,71 @@ namespace NSContactsBackup {
 		}
 		private void Restore() {
 			if (nsOpenDialog.ShowDialog() == DialogResult.OK) {
-				XmlDocument xmlDocument = new XmlDocument();
-				// A null resolver stops the loader from fetching any external DTD or entity named
-				// in the backup file.
-				xmlDocument.XmlResolver = null;
-				try {
-					xmlDocument.Load(nsOpenDialog.Filename);
-				} catch {
-					// A file that cannot be loaded as XML ends the restore before anything is
-					// cleared.
-					MessageBox.Show("Error: couldn't load backup file.");
-					return;
-				}
-				XmlNode contactsNode = xmlDocument.DocumentElement;
-				XmlNodeList contactsList = contactsNode.ChildNodes;
-				XmlNodeList fields;
-				int restoredCount = 0;
-				// This confirmation is the only guard before every current contact is deleted. The
-				// default button is No.
-				if (MessageBox.Show("Your contact list will be restored from backup file, but all your current contacts will be lost. Are you sure you want to restore?", "Warning", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes) {
-					progressBar1.Minimum = 0;
-					// This is Count+1 for the same reason as in Backup. Every child node advances
-					// the bar, even one that is skipped.
-					progressBar1.Maximum = contactsList.Count+1;
-					progressBar1.Value = 0;
-					progressBar1.Visible = true;
-					progressLabel.Visible = true;
-					progressLabel.Text = "Restoring progress...";
-					label2.Visible = false;
-					linkLabel1.Visible = false;
-					// All existing contacts are removed before any backup item is added. If an
-					// item fails to parse part way through, only the items before it are on the
-					// device.
-					os.Contacts.Items.Clear();
-					foreach (XmlNode Node in contactsList) {
-						// Nodes with no child elements, such as whitespace or an empty item, add
-						// no contact but still move the progress bar.
-						if (Node.HasChildNodes) {
-							fields = Node.ChildNodes;
-							Contact newContact = new Contact();
-							foreach (XmlNode Field in fields) {
-								// Element names that match no case in setContactValue are ignored.
-								setContactValue(Field.Name, Field.InnerText, ref newContact);
-							}
-							os.Contacts.Items.Add(newContact);
-							restoredCount++;
-						}
-						progressBar1.Value += 1;
-						Application.DoEvents();
-					}
-				}
-				progressBar1.Visible = false;
-				progressLabel.Visible = false;
-				label2.Visible = true;
-				linkLabel1.Visible = true;
-				// No message appears when nothing was restored, including when the user answered
-				// No.
-				if (restoredCount > 0) MessageBox.Show(restoredCount.ToString() + " contacts were successfully restored from backup file.", "Information", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
+				Restore(nsOpenDialog.Filename);
 			}
+		}
+		/// <summary>
+		/// Replaces every contact with those in filename. The menu item asks for the file, the
+		/// /restore switch names it.
+		/// </summary>
+		internal void Restore(string filename) {
+			XmlDocument xmlDocument = new XmlDocument();
+			// A null resolver stops the loader from fetching any external DTD or entity named
+			// in the backup file.
+			xmlDocument.XmlResolver = null;
+			try {
+				xmlDocument.Load(filename);
+			} catch {
+				// A file that cannot be loaded as XML ends the restore before anything is
+				// cleared.
+				MessageBox.Show("Error: couldn't load backup file.");
+				return;
+			}
+			XmlNode contactsNode = xmlDocument.DocumentElement;
+			XmlNodeList contactsList = contactsNode.ChildNodes;
+			XmlNodeList fields;
+			int restoredCount = 0;
+			// This confirmation is the only guard before every current contact is deleted. The
+			// default button is No.
+			if (MessageBox.Show("Your contact list will be restored from backup file, but all your current contacts will be lost. Are you sure you want to restore?", "Warning", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes) {
+				progressBar1.Minimum = 0;
+				// This is Count+1 for the same reason as in Backup. Every child node advances
+				// the bar, even one that is skipped.
+				progressBar1.Maximum = contactsList.Count+1;
+				progressBar1.Value = 0;
+				progressBar1.Visible = true;
+				progressLabel.Visible = true;
+				progressLabel.Text = "Restoring progress...";
+				label2.Visible = false;
+				linkLabel1.Visible = false;
+				// All existing contacts are removed before any backup item is added. If an
+				// item fails to parse part way through, only the items before it are on the
+				// device.
+				os.Contacts.Items.Clear();
+				foreach (XmlNode Node in contactsList) {
+					// Nodes with no child elements, such as whitespace or an empty item, add
+					// no contact but still move the progress bar.
+					if (Node.HasChildNodes) {
+						fields = Node.ChildNodes;
+						Contact newContact = new Contact();
+						foreach (XmlNode Field in fields) {
+							// Element names that match no case in setContactValue are ignored.
+							setContactValue(Field.Name, Field.InnerText, ref newContact);
+						}
+						os.Contacts.Items.Add(newContact);
+						restoredCount++;
+					}
+					progressBar1.Value += 1;
+					Application.DoEvents();
+				}
+			}
+			progressBar1.Visible = false;
+			progressLabel.Visible = false;
+			label2.Visible = true;
+			linkLabel1.Visible = true;
+			// No message appears when nothing was restored, including when the user answered
+			// No.
+			if (restoredCount > 0) MessageBox.Show(restoredCount.ToString() + " contacts were successfully restored from backup file.", "Information", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
 		}
 		private void menuItem4_Click(object sender, EventArgs e) {
 			Restore();
@@ -807,7 +822,7 @@ namespace NSContactsBackup {
 		private void OnLoad(object sender, EventArgs e) {
 			LoadRegistryData();
 		}
-		private void LoadRegistryData() {
+		internal void LoadRegistryData() {
 			string result = "";
 			// A return of 0 means the stored value was found. Any other result is taken as a first
 			// run.

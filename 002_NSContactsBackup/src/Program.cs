@@ -30,10 +30,15 @@ namespace NSContactsBackup
 
 		private static void RestoreFromBackup(string filename)
 		{
+			new NSBackupForm().Restore(filename);
 		}
 
 		private static void CreateBackup(string filename)
 		{
+			// The saved "save contact photos" option applies here too.
+			NSBackupForm form = new NSBackupForm();
+			form.LoadRegistryData();
+			form.Backup(filename);
 		}
 	}
 }
