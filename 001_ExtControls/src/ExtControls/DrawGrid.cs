@@ -708,6 +708,13 @@ namespace ExtControls {
 			afterGridChange();
 		}
 
+		protected override bool IsInputKey(Keys keyData) {
+			// The arrow keys move the cursor, not the focus.
+			if (keyData == Keys.Up || keyData == Keys.Down || keyData == Keys.Left || keyData == Keys.Right) return true;
+			
+			return base.IsInputKey(keyData);
+		}
+
 		protected override void OnKeyDown(KeyEventArgs e) {
 			base.OnKeyDown(e);
 			
