@@ -6,7 +6,7 @@ namespace NSContactsBackup {
 	/// A file dialog for backup files (*.ncb).
 	/// </summary>
 	public class NSFileDialog {
-		protected FileDialog dialog;
+		private FileDialog dialog;
 
 		protected NSFileDialog(FileDialog dialog) {
 			this.dialog = dialog;
