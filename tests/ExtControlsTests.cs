@@ -26,6 +26,31 @@ namespace Tests {
 		}
 	}
 
+	/// <summary>
+	/// A bare grid that records the cell that Enter or a click acts on.
+	/// </summary>
+	class UserGrid : DrawGrid {
+		public int clickedCol = -1, clickedRow = -1;
+
+		protected override void cellClicked(int col, int row, int x, int y) {
+			clickedCol = col; clickedRow = row;
+		}
+
+		public void Press(Keys key) {
+			OnKeyDown(new KeyEventArgs(key));
+		}
+
+		public void MoveToCol(int value) {
+			Col = value;
+		}
+
+		public void PaintOn(Bitmap bitmap) {
+			Graphics g = Graphics.FromImage(bitmap);
+			OnPaint(new PaintEventArgs(g, ClientRectangle));
+			g.Dispose();
+		}
+	}
+
 	public class ExtControlsTests {
 		static Color Pick(Color color, DialogResult answer, bool expected) {
 			DialogAnswers.Give(answer);
@@ -44,6 +69,79 @@ namespace Tests {
 		[Fact]
 		public void ColorSelectorCancelLeavesTheColour() {
 			Assert.Equal(Color.FromArgb(10, 20, 250), Pick(Color.FromArgb(10, 20, 250), DialogResult.Cancel, false));
+		}
+
+		[Fact]
+		public void ColorSelectorTakesTheSelectedOffsetWhenTheGammaTextIsNoNumber() {
+			Color color = Color.FromArgb(255, 185, 20);
+			Timer timer = new Timer();
+			timer.Interval = 100;
+			timer.Tick += delegate {
+				Form form = Application.OpenForms[Application.OpenForms.Count - 1];
+				if (!form.Modal) return;
+				timer.Stop();
+				ComboBox gamma = null;
+				foreach (Control control in form.Controls) if (control is ComboBox) gamma = (ComboBox)control;
+				gamma.Text = "abc";
+				form.DialogResult = DialogResult.OK;
+			};
+			timer.Start();
+			Assert.True(new ColorSelector().Execute(ref color));
+			Assert.Equal(Color.FromArgb(255, 185, 20).ToArgb(), color.ToArgb());
+		}
+
+		// Columns are 20, then 70 pixels, and rows 20 pixels, each with a grid line.
+		static UserGrid Grid() {
+			UserGrid grid = new UserGrid();
+			grid.Width = 200;
+			grid.Height = 300;
+			return grid;
+		}
+
+		[Fact]
+		public void ShrinkingTheGridPutsTheCursorOnItsLastRowAndColumn() {
+			UserGrid grid = Grid();
+			for (int i = 0; i < 3; i++) { grid.Press(Keys.Down); grid.Press(Keys.Right); }
+			grid.RowCount = 2;
+			grid.ColCount = 2;
+			grid.Press(Keys.Enter);
+			Assert.Equal(1, grid.clickedRow);
+			Assert.Equal(1, grid.clickedCol);
+		}
+
+		[Fact]
+		public void WithoutGridLinesTheCellsKeepTheirLastPixels() {
+			UserGrid grid = Grid();
+			grid.ShowGridLines = false;
+			Bitmap bitmap = new Bitmap(200, 300);
+			grid.PaintOn(bitmap);
+			Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(19, 30).ToArgb());
+			Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(30, 19).ToArgb());
+		}
+
+		[Fact]
+		public void ScrollBarsFollowTheSizeTheCursorColumnAndTheScrolledColumns() {
+			Form form = new Form();
+			UserGrid grid = new UserGrid();
+			form.Controls.Add(grid);
+			form.Show();
+			grid.Size = new Size(200, 300);
+			grid.RowCount = 5;
+			VScrollBar vert = (VScrollBar)grid.Controls[0];
+			HScrollBar horiz = (HScrollBar)grid.Controls[1];
+			Assert.False(vert.Visible);
+			grid.Height = 50;
+			Assert.True(vert.Visible);
+
+			grid.MoveToCol(4);
+			Assert.Equal(1, horiz.Value);
+
+			// From column 3 two columns leave free space; a page is the three columns that fit
+			// from the right, so the bar can stay at 3.
+			horiz.Value = 3;
+			Assert.Equal(3, horiz.LargeChange);
+			Assert.Equal(3, horiz.Value);
+			form.Close();
 		}
 
 		// Rows are 20 pixels and a grid line; the caption column of a 200 pixel tree is 84 wide.

@@ -190,6 +190,7 @@ namespace ExtControls {
 			
 			// Repaints only the preview rectangle that GammaChanged invalidates.
 			g.FillRectangle(br, rectResult);
+			br.Dispose();
 			g.DrawRectangle(ExtGraphics.blackPen, rectResult);
 		}
 
@@ -225,8 +226,9 @@ namespace ExtControls {
 			
 			Color color = (Color)colors[2 * cbxBaseColor.SelectedIndex + 1];
 			// Reads the text rather than the item, so the value reset to "0" by GammaChanged is
-			// the one used.
-			int gamma = Convert.ToInt32(cbxGamma.Text);
+			// the one used. Text that is no number gives way to the selected item.
+			int gamma;
+			if (!int.TryParse(cbxGamma.Text, out gamma)) gamma = Convert.ToInt32(cbxGamma.SelectedItem);
 
 			return ColorFromColorAndGamma(color, gamma);
 		}

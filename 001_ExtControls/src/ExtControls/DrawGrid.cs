@@ -108,7 +108,7 @@ namespace ExtControls {
 				rowHeights = check_int_array_len(rowHeights, rowCount);
 				
 				// если увеличили количество строк         
-				if (row >= rowCount) row = rowCount;
+				if (row >= rowCount) row = rowCount - 1;
         
 				// Only new rows get the default height. Existing rows keep theirs.
 				if (rowCount > oldRow) {
@@ -136,7 +136,7 @@ namespace ExtControls {
 				colWidths = check_int_array_len(colWidths, colCount);
 
 				// если увеличили количество столбцов
-				if (col >= colCount) col = colCount;
+				if (col >= colCount) col = colCount - 1;
 
 				if (colCount > oldCol) {
 					for (int i = oldCol; i < colCount; i++) {
@@ -156,9 +156,13 @@ namespace ExtControls {
 			set {
 				if (col == value) return;
 				
+				beforeGridChange();
+				
 				col = value;
 				
-				OnGridChange(ChangeState.PosChanged);
+				keepCursorInView();
+				
+				afterGridChange();
 			}
 		}
 		
@@ -174,8 +178,6 @@ namespace ExtControls {
 				keepCursorInView();
 				
 				afterGridChange();
-				
-				OnGridChange(ChangeState.PosChanged);
 			}
 		}
 		
@@ -293,12 +295,13 @@ namespace ExtControls {
 				vColCount++;
 			}
 			
-			// Unlike the row version, this second pass keeps the leftover width, so it measures
-			// all columns against what remains.
 			if (width > 0 && leftCol != 0) {
 				vColCount = 0;
+				width = getVisWidth();
 				
 				for (int i = colCount-1; i >= 0; i--) {
+					if (width <= 0) break;
+					
 					width -= colWidths[i];
 					if (showGridLines) width--;
 					
@@ -625,7 +628,7 @@ namespace ExtControls {
 				
 				// Each line sits on the spare pixel added after each row, and stops at the painted
 				// width.
-				g.DrawLine(lines_pen, 0, posy-1, nextx-1, posy-1);
+				if (showGridLines) g.DrawLine(lines_pen, 0, posy-1, nextx-1, posy-1);
 			}
 			
 			posx=0;
@@ -636,7 +639,7 @@ namespace ExtControls {
 				
 				if (posx > visWidth) break;
 				
-				g.DrawLine(lines_pen, posx-1, 0, posx-1, nexty-1);
+				if (showGridLines) g.DrawLine(lines_pen, posx-1, 0, posx-1, nexty-1);
 			}
         
 			
@@ -673,6 +676,8 @@ namespace ExtControls {
 		protected override void OnResize(EventArgs e) {
 			base.OnResize(e);
 
+			setVertScrollBarValues(false);
+			setHorizScrollBarValues(false);
 			rearangeScrollBars();
 		}
 
@@ -682,6 +687,8 @@ namespace ExtControls {
 		protected override void OnMouseDown(MouseEventArgs e) {
 			// Click carries no coordinates, so the press position is kept for OnClick.
 			lastMouseX = e.X; lastMouseY = e.Y;
+			
+			base.OnMouseDown(e);
 		}
 		
 		protected override void OnClick(EventArgs e) {

@@ -93,7 +93,9 @@ namespace mChat.Plugins.ColorInterface {
 			
 			string txt_colour = Color.White.ToString();
 			// One third of a text line's height. It is computed but not used below.
-			int vert_grid_size = (int)(tab_control.CreateGraphics().MeasureString("#", tab_control.Font).Height + 1) / 3;
+			Graphics g = tab_control.CreateGraphics();
+			int vert_grid_size = (int)(g.MeasureString("#", tab_control.Font).Height + 1) / 3;
+			g.Dispose();
 			
 			mgsTabItem tab = tab_control.AddItem(ConfigParser.Instance.GetLangValue("[plug.colors]config"), Color.LightGray);
 			tab.Tag = this;
@@ -132,6 +134,7 @@ namespace mChat.Plugins.ColorInterface {
 			OptionElem(stage, OptType.Sector, null, "ContactList");
 			OptionElem(stage, OptType.Color, Consts.optColor_CL_background, "color_CL_background");
 			OptionElem(stage, OptType.Color, Consts.optColor_CL_Text, "color_CL_Text");
+			OptionElem(stage, OptType.Color, Consts.optColor_CL_Select, "color_CL_Select");
 
 			OptionElem(stage, OptType.Sector, null, "Chat");
 			OptionElem(stage, OptType.Color, Consts.optColor_Chat_TextBox_Text, "color_Chat_TextBox_Text");
