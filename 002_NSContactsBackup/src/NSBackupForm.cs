@@ -46,14 +46,16 @@ namespace NSContactsBackup {
 			IntPtr lpCurrentDir,
 			byte[] si,
 			ProcessInfo pi);
+		[DllImport("coredll")]
+		private static extern int CloseHandle(int hObject);
 		/// <summary>
 		/// Four ints that receive the new process's handles and ids. Being a class, it is passed to
 		/// CreateProcess by reference.
 		/// </summary>
 		[StructLayout(LayoutKind.Sequential)]
 		public class ProcessInfo {
-			private int hProcess;
-			private int hThread;
+			internal int hProcess;
+			internal int hThread;
 			private int processID;
 			private int threadID;
 		}		
@@ -277,7 +279,7 @@ namespace NSContactsBackup {
 			} catch {
 				// If the save dialog itself throws, the backup still runs to a file named
 				// MyContacts.ncb built from the personal folder path.
-				filename = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + Path.PathSeparator + "MyContacts.ncb";
+				filename = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + Path.DirectorySeparatorChar + "MyContacts.ncb";
 			}
 			Backup(filename);
 		}
@@ -510,7 +512,7 @@ namespace NSContactsBackup {
 						Contact newContact = new Contact();
 						foreach (XmlNode Field in fields) {
 							// Element names that match no case in setContactValue are ignored.
-							setContactValue(Field.Name, Field.InnerText, ref newContact);
+							setContactValue(Field.Name, Field.InnerXml, ref newContact);
 						}
 						os.Contacts.Items.Add(newContact);
 						restoredCount++;
@@ -795,6 +797,7 @@ namespace NSContactsBackup {
 					// number, but each file is deleted before the next is made.
 					string tempFile = "\\Temp\\" + rand.Next(1000000, 9999999).ToString() + ".bmp";
 					pictureBitmap.Save(tempFile, System.Drawing.Imaging.ImageFormat.Bmp);
+					pictureBitmap.Dispose();
 					newContact.SetPicture(tempFile);
 					System.IO.File.Delete(tempFile);
 					break;
@@ -812,11 +815,12 @@ namespace NSContactsBackup {
 		private void linkLabel1_Click(object sender, EventArgs e) {
 			ProcessInfo pi = new ProcessInfo();
 			// A zero-filled 128-byte block is passed as the startup information. The handles
-			// returned in pi are never used or closed here.
+			// returned in pi are not used, only closed.
 			Byte[] si = new Byte[128];
 			// The browser is started directly by its path on the device, with the site address as
 			// its command line.
 			CreateProcess(@"\Windows\iexplore.exe", "http://www.obrolix.example", IntPtr.Zero, IntPtr.Zero, 0, 0, IntPtr.Zero, IntPtr.Zero, si, pi);
+			CloseHandle(pi.hProcess); CloseHandle(pi.hThread);
 		}
 
 		private void OnLoad(object sender, EventArgs e) {
@@ -866,6 +870,7 @@ namespace NSContactsBackup {
 			ProcessInfo pi = new ProcessInfo();
 			Byte[] si = new Byte[128];
 			CreateProcess(@"\Windows\iexplore.exe", "http://nscontacts.obrolix.example", IntPtr.Zero, IntPtr.Zero, 0, 0, IntPtr.Zero, IntPtr.Zero, si, pi);
+			CloseHandle(pi.hProcess); CloseHandle(pi.hThread);
 		}
 	}
 }
