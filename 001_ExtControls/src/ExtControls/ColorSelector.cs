@@ -90,7 +90,7 @@ namespace ExtControls {
 			lblExample.Parent = form;
 			y += lblExample.Height;
 		
-			rectResult = new Rectangle(margin, y, form.Width - 2*margin, (int)(vert_grid_size * 2));
+			rectResult = new Rectangle(margin, y, form.Width - 2*margin, vert_grid_size * 2);
 			
 			miOk.Click += new EventHandler(MenuItemClick);
 			miCancel.Click += new EventHandler(MenuItemClick);
@@ -107,10 +107,10 @@ namespace ExtControls {
 		}
 		
 		/// <summary>
-		/// Integer BT.601 conversion to studio-range YUV, despite the name. Example: white
+		/// Integer BT.601 conversion to studio-range YUV. Example: white
 		/// (255,255,255) gives Y=235, U=128, V=128.
 		/// </summary>
-		static private void ColorToNormRGB(Color color, out int Y, out int U, out int V) {
+		static private void ColorToYUV(Color color, out int Y, out int U, out int V) {
 			int r = color.R;
 			int g = color.G;
 			int b = color.B;
@@ -130,7 +130,7 @@ namespace ExtControls {
 			int i;
 			Color finalColor = Color.White;
 			
-			ColorToNormRGB(color, out Y, out U, out V);
+			ColorToYUV(color, out Y, out U, out V);
 			
 			// Подберем базовый цвет, в нашем посимвольном цветовом пространстве
 			int minsq = int.MaxValue;
@@ -140,7 +140,7 @@ namespace ExtControls {
 				Color cc = (Color)colors[i + 1];
 				int y, u, v;
 				
-				ColorToNormRGB(cc, out y, out u, out v);
+				ColorToYUV(cc, out y, out u, out v);
 				
 				// Luma is weighted 1/16 so hue decides the base colour and brightness is left to
 				// the offset.

@@ -100,7 +100,7 @@ namespace ExtControls {
 			set {
 				if (rowCount == value) return;
 				
-				int oldRow = rowCount;
+				int oldRowCount = rowCount;
 				rowCount = value;
 				
 				// The array may grow with spare room, so rowCount, not rowHeights.Length, is the
@@ -111,8 +111,8 @@ namespace ExtControls {
 				if (row >= rowCount) row = rowCount - 1;
         
 				// Only new rows get the default height. Existing rows keep theirs.
-				if (rowCount > oldRow) {
-					for (int i = oldRow; i < rowCount; i++) {
+				if (rowCount > oldRowCount) {
+					for (int i = oldRowCount; i < rowCount; i++) {
 						rowHeights[i] = defaultRowHeight;
 					}
 				}
@@ -130,7 +130,7 @@ namespace ExtControls {
 			set {
 				if (colCount == value) return;
 				
-				int oldCol = colCount;
+				int oldColCount = colCount;
 				colCount = value;
 
 				colWidths = check_int_array_len(colWidths, colCount);
@@ -138,8 +138,8 @@ namespace ExtControls {
 				// если увеличили количество столбцов
 				if (col >= colCount) col = colCount - 1;
 
-				if (colCount > oldCol) {
-					for (int i = oldCol; i < colCount; i++) {
+				if (colCount > oldColCount) {
+					for (int i = oldColCount; i < colCount; i++) {
 						colWidths[i] = defaultColWidth;
 					}
 				}

@@ -91,7 +91,6 @@ namespace mChat.Plugins.ColorInterface {
 		
 		public mgsViewTreeSettings_Section StartConfig(mgsTab tab_control) {
 			
-			string txt_colour = Color.White.ToString();
 			// One third of a text line's height. It is computed but not used below.
 			Graphics g = tab_control.CreateGraphics();
 			int vert_grid_size = (int)(g.MeasureString("#", tab_control.Font).Height + 1) / 3;
