@@ -781,8 +781,7 @@ namespace NSContactsBackup {
 					// deserialized, the bytes are the BMP written by Backup.
 					string serialized2Text = nodeValue;
 					PrepareTextBack(ref serialized2Text);
-					System.IO.MemoryStream s = new System.IO.MemoryStream();
-					System.Xml.Serialization.XmlSerializer pictureDeserializer = new System.Xml.Serialization.XmlSerializer(s.GetBuffer().GetType());
+					System.Xml.Serialization.XmlSerializer pictureDeserializer = new System.Xml.Serialization.XmlSerializer(typeof(System.Byte[]));
 					System.Xml.XmlTextReader r = new System.Xml.XmlTextReader( new System.IO.StringReader(serialized2Text));
 					// This reader also gets a null resolver, so the embedded XML cannot pull in
 					// external content.
